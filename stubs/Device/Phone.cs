@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
@@ -97,6 +98,25 @@ namespace PhoneStandIn
             if (button != dialog.Accept && button != dialog.Cancel)
                 throw new ArgumentException("the dialog has no button " + button);
             dialog.SetResult(button == dialog.Accept);
+        }
+
+        /// <summary>A tap on the view, as a phone's touch handler delivers one to its tap recognizers.</summary>
+        public static void Tap(View view)
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(view);
+        }
+
+        /// <summary>A pan on the view, as a phone's touch handler delivers one: started, growing totals, completed.</summary>
+        public static void Pan(View view, double totalX, double totalY)
+        {
+            foreach (IPanGestureController pan in view.GestureRecognizers.OfType<PanGestureRecognizer>().ToList())
+            {
+                pan.SendPanStarted(view, 1);
+                for (int step = 1; step <= 5; step++)
+                    pan.SendPan(view, totalX * step / 5, totalY * step / 5, 1);
+                pan.SendPanCompleted(view, 1);
+            }
         }
 
         class UiContext : SynchronizationContext

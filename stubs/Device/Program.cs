@@ -83,20 +83,11 @@ static void Command(Page page, string[] words)
                     ?? throw new ArgumentException($"no button {words[1]}")).Activate();
             break;
         case "tap":
-            var view = Find<View>(page, words[1]);
-            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                tap.SendTapped(view);
+            Phone.Tap(Find<View>(page, words[1]));
             break;
         case "swipe":
-            var swiped = Find<View>(page, words[1]);
-            var (dx, dy) = words[2] switch { "left" => (-1, 0), "right" => (1, 0), "up" => (0, -1), "down" => (0, 1), _ => throw new ArgumentException("left, right, up or down") };
-            foreach (IPanGestureController pan in swiped.GestureRecognizers.OfType<PanGestureRecognizer>().ToList())
-            {
-                pan.SendPanStarted(swiped, 1);
-                for (int step = 1; step <= 5; step++)
-                    pan.SendPan(swiped, dx * 30 * step, dy * 30 * step, 1);
-                pan.SendPanCompleted(swiped, 1);
-            }
+            var (dx, dy) = words[2] switch { "left" => (-150, 0), "right" => (150, 0), "up" => (0, -150), "down" => (0, 150), _ => throw new ArgumentException("left, right, up or down") };
+            Phone.Pan(Find<View>(page, words[1]), dx, dy);
             break;
         case "select":
             var list = page.Descendants().OfType<ListView>().First();
