@@ -342,14 +342,12 @@ namespace FireAlert
                 alertEdits.isCancelAnimation = true;
                 alertEdits.imgGif.IsVisible = false;
                 alertEdits.imgGif.Progress = 0;
-                // At the last item this wraps to index 0, shows it, then raises the index to 1; in
-                // a 3-item list at index 2 the index becomes 1 while item 0 shows.
+                // At the last item this wraps to index 0 and shows it.
                 if (_alertIndex >= maxCount - 1)
                 {
                     _alertIndex = 0;
                     _alert = _alerts_List[_alertIndex];
                     desingUI();
-                    _alertIndex++;
                 }
                 else
                 {
@@ -580,12 +578,13 @@ namespace FireAlert
                 animation.Add(0.5, 1, new Animation((v) => imgCenterButton.Scale = v, 1.2, 1, Easing.CubicInOut));
 
                 // The finish callback calls animate again, so the pulse repeats until the alert is
-                // inactive or the named animation is aborted.
+                // inactive or the named animation is aborted (f is true then).
                 animation.Commit(this.imgCenterButton, "animation", 16, 1000, null, (d, f) =>
                 {
                     imgCenterButton.Scale = 1;
                     isrunning = true;
-                    animate();
+                    if (!f)
+                        animate();
                 });
             }
         }

@@ -36,8 +36,7 @@ namespace FireAlert
                     {
                         try
                         {
-                            // The offsets are taken only at Started, when they are usually near
-                            // zero; Running reads these stored values, not the live totals.
+                            // Started carries no totals, so the offsets start from zero.
                             translatedX = e.TotalX;
                             translatedY = e.TotalY;
                         }
@@ -47,12 +46,18 @@ namespace FireAlert
                     }
                 case GestureStatus.Running:
                     {
+                        // Each update carries the pan's totals so far; the last ones pick the
+                        // direction when the pan completes.
+                        translatedX = e.TotalX;
+                        translatedY = e.TotalY;
+                        break;
+                    }
+                case GestureStatus.Completed:
+                    {
                         // Horizontal wins only on a strict majority; equal offsets, including zero
                         // and zero, fall through to onNothingSwiped.
                         if (translatedX < 0 && Math.Abs(translatedX) > Math.Abs(translatedY))
                         {
-                            // Raised on every Running update, so one long drag can fire the
-                            // callback many times.
                             mISwipeCallback.onLeftSwipe(obj);
                         }
                         else if (translatedX > 0 && translatedX > Math.Abs(translatedY))
