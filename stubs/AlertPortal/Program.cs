@@ -11,7 +11,7 @@ var users = data.GetProperty("users").Deserialize<Dictionary<string, string>>();
 var alerts = data.GetProperty("alerts").Deserialize<List<Alert>>();
 var tokens = new ConcurrentDictionary<string, string>();
 
-var app = WebApplication.Create();
+var app = WebApplication.Create(new[] { "--Logging:LogLevel:Microsoft.AspNetCore=Warning" });
 app.Urls.Add(baseUrl);
 
 bool SignedIn(HttpRequest request) =>

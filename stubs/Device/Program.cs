@@ -38,7 +38,7 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (!Phone.Dialogs.TryTake(out var dialog, 10000))
                 throw new TimeoutException("no dialog opened");
-            Phone.Answer(dialog, line.Trim().Substring(7));
+            Phone.Answer(dialog, string.Join(" ", words.Skip(1)));
         }
         else
             Phone.Run(() => Command(Top(), words));

@@ -34,7 +34,7 @@ namespace FireAlert.Tests
 
             SignIn(password: "wrong");
             Assert.Equal("Incorrect Username & Password", Dialog("Login Failed", "OK").Message);
-            Assert.Equal("", On(() => Named<Xamarin.Forms.Entry>("passwordEntry").Text));
+            Until(() => Named<Xamarin.Forms.Entry>("passwordEntry").Text == "");
 
             Constants.pingPort = "1";
             SignIn();
