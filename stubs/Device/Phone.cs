@@ -74,13 +74,17 @@ namespace PhoneStandIn
         {
             var root = app.MainPage;
             root.IsPlatformEnabled = true;
-            if (root is NavigationPage navigation)
-                navigation.PropertyChanged += (sender, e) =>
-                {
-                    if (e.PropertyName == nameof(NavigationPage.CurrentPage) && navigation.CurrentPage != shown)
-                        Appear(navigation.CurrentPage);
-                };
-            Appear(root is NavigationPage nav ? nav.CurrentPage : root);
+            if (!(root is NavigationPage navigation))
+            {
+                Appear(root);
+                return;
+            }
+            navigation.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(NavigationPage.CurrentPage) && navigation.CurrentPage != shown)
+                    Appear(navigation.CurrentPage);
+            };
+            Appear(navigation.CurrentPage);
         });
 
         static void Appear(Page page)
