@@ -203,6 +203,7 @@ namespace FireAlert
                     msg = Constants.ActiveConfirmation;
                 }
                 ShowConfirmationDialog(msg);
+                flag = false;
                 return false;
             }
             return true;
@@ -236,13 +237,17 @@ namespace FireAlert
 
         public static async Task EnableDisableAsync()
         {
+            if (flag)
+            {
+                return;
+            }
             flag = true;
             alertEdits.imgCenterButton.Opacity = 0.5;
             await Task.Delay(100);
             alertEdits.imgCenterButton.Opacity = 1;
 
-            // A new timer starts on each call; several presses before one finishes all raise
-            // Progress together.
+            // flag stays set until the timer reaches 100, so presses before that start no
+            // second timer.
             Device.StartTimer(TimeSpan.FromMilliseconds(15), alertEdits.OnTimer);
             alertEdits.imgGif.IsVisible = true;
         }
@@ -304,9 +309,14 @@ namespace FireAlert
 
                 //patch
                 var result = await httpClient.PatchAsync(new Uri(url), httpContent);
+                result.EnsureSuccessStatusCode();
 
                 var s1 = await result.Content.ReadAsStringAsync();
                 AlertCall alertcall = JsonConvert.DeserializeObject<AlertCall>(s1);
+                if (alertcall?.alert == null)
+                {
+                    throw new HttpRequestException("The response holds no alert");
+                }
 
                 alertEdits.box.IsVisible = false;
                 alertEdits.activityIndicator.IsRunning = false;
@@ -324,6 +334,11 @@ namespace FireAlert
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                alertEdits.box.IsVisible = false;
+                alertEdits.activityIndicator.IsRunning = false;
+                alertEdits.imgGif.IsVisible = false;
+                alertEdits.imgGif.Progress = 0;
+                await alertEdits.DisplayAlert("Error", "Could not change the alert", "OK");
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -24,12 +25,13 @@ namespace FireAlert
             HttpResponseMessage response = new HttpResponseMessage();
             try
             {
-                // On a timeout or cancel the empty response made above is returned, so callers
-                // must expect an unfilled body.
+                // On a timeout or cancel the empty response made above is returned with status
+                // 408, so callers see that the request failed.
                 response = await client.SendAsync(request);
             }
             catch (TaskCanceledException)
             {
+                response.StatusCode = HttpStatusCode.RequestTimeout;
             }
 
             return response;

@@ -60,6 +60,29 @@ namespace FireAlert.Tests
             Until(() => !Named<ShapeView>("imgGif").IsVisible);
             Assert.Equal(0f, On(() => Named<ShapeView>("imgGif").Progress));
             Assert.Equal(Constants.ActiveStatusMessage, Text("lblStatus"));
+
+            Tap("imgCenterButton");
+            Tap("imgCenterButton");
+            Assert.True(Phone.Dialogs.TryTake(out dialog, 10000));
+            Assert.False(Phone.Dialogs.TryTake(out _, 500), "a second confirmation opened");
+            Phone.Answer(dialog, "No");
+        }
+
+        [Fact]
+        public void AToggleTheServerRefusesSaysSoAndKeepsTheAlert()
+        {
+            StartSignedIn();
+            var names = Rows().Select(a => a.name).ToList();
+            Open(0);
+            Settings.AuthKey = "expired";
+            Tap("imgCenterButton");
+            Dialog("Confirmation", "Yes");
+            Assert.Equal("Could not change the alert", Dialog("Error", "OK").Message);
+            Assert.False(On(() => Named<BoxView>("box").IsVisible || Named<ShapeView>("imgGif").IsVisible));
+            Assert.Equal(Constants.DeActiveStatusMessage, Text("lblStatus"));
+            Tap("imgRight");
+            Tap("imgLeft");
+            Assert.Equal(names[0], Text("lblAlertName"));
         }
 
         [Fact]
