@@ -279,6 +279,11 @@ namespace FireAlert
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.Message);
+                box.IsVisible = false;
+                activityIndicator.IsRunning = false;
+                // With no alert to show, the arrows and centre button are hidden.
+                swipeView.IsVisible = false;
+                await DisplayAlert("Error", "Could not load the alerts", "OK");
             }
         }
 

@@ -342,6 +342,7 @@ namespace FireAlert
 
 
 					var result = await httpClient.GetAsync(URL.ToString());
+					result.EnsureSuccessStatusCode();
 
 					var resultContent = await result.Content.ReadAsStringAsync();
 				
@@ -378,7 +379,9 @@ namespace FireAlert
 				}
 				catch (Exception e)
 				{
-
+					box.IsVisible = false;
+					activityIndicator.IsRunning = false;
+					await DisplayAlert("Error", "Could not load the alerts", "OK");
 				}
 			
 

@@ -141,5 +141,17 @@ namespace FireAlert.Tests
             });
             Until(() => Top is AlertEdits && Text("lblAlertName") == "Town Hall Evacuation");
         }
+
+        [Fact]
+        public void AStaleTokenEndsInADialogOnTheListAndOnTheAlertView()
+        {
+            Settings.AuthKey = "expired";
+            Settings.ApiDomain = Server;
+            StartApp();
+            Assert.Equal("Could not load the alerts", Dialog("Error", "OK").Message);
+            Click("imgSwipe");
+            Assert.Equal("Could not load the alerts", Dialog("Error", "OK").Message);
+            Until(() => Top is AlertEdits && !Named<BoxView>("box").IsVisible && !Named<ActivityIndicator>("activityIndicator").IsRunning);
+        }
     }
 }

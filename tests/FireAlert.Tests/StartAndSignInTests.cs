@@ -11,8 +11,10 @@ namespace FireAlert.Tests
             Assert.IsType<LoginUI>(Top);
 
             Settings.AuthKey = "stored";
+            Settings.ApiDomain = Server;
             StartApp();
             Assert.IsType<MainPage>(Top);
+            Dialog("Error", "OK");
         }
 
         [Fact]
