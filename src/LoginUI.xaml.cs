@@ -88,7 +88,7 @@ namespace FireAlert
             }
             catch (Exception e1)
             {
-
+                await DisplayAlert(Constants.ErrorInternetTitle, Constants.ErrorInternetDescription, "OK");
             }
 		}
 

@@ -298,7 +298,7 @@ namespace FireAlert
 
 		void OnTapGestureRecognizerTapped(object sender, EventArgs args)
 		{
-			var tappedImage = (Image)sender;
+			var tappedImage = sender as Image;
 		}
 
 

@@ -122,6 +122,7 @@ namespace FireAlert.Tests
             Click("imgAlert");
             Until(() => Top is MainPage && Text("lblAlert") == "Active Alerts");
             Assert.Equal(2, Rows().Count);
+            Tap("imgAlert");
 
             Open(0);
             Click("imgList");
