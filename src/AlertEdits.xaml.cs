@@ -316,8 +316,8 @@ namespace FireAlert
                 var result = await httpClient.PatchAsync(new Uri(url), httpContent);
                 result.EnsureSuccessStatusCode();
 
-                var s1 = await result.Content.ReadAsStringAsync();
-                AlertCall alertcall = JsonConvert.DeserializeObject<AlertCall>(s1);
+                var resultContent = await result.Content.ReadAsStringAsync();
+                AlertCall alertcall = JsonConvert.DeserializeObject<AlertCall>(resultContent);
                 if (alertcall?.alert == null)
                 {
                     throw new HttpRequestException("The response holds no alert");
