@@ -115,7 +115,7 @@ namespace FireAlert
 
 
 
-				var result = await httpClient.PostAsync(URL.ToString(), content);
+				var result = await httpClient.PostAsync(URL, content);
 				var resultContent = await result.Content.ReadAsStringAsync();
 
 				var singleAuthToken = JsonConvert.DeserializeObject<AuthToken>(resultContent);

@@ -341,7 +341,7 @@ namespace FireAlert
 
 
 
-					var result = await httpClient.GetAsync(URL.ToString());
+					var result = await httpClient.GetAsync(URL);
 					result.EnsureSuccessStatusCode();
 
 					var resultContent = await result.Content.ReadAsStringAsync();
